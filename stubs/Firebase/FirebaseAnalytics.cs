@@ -1,0 +1,10 @@
+// Stand-in for Firebase Analytics: an event is printed, not sent.
+using System;
+
+namespace Firebase.Analytics
+{
+    public static class FirebaseAnalytics
+    {
+        public static void LogEvent(string name) => Console.WriteLine("[analytics] " + name);
+    }
+}

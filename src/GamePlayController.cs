@@ -278,15 +278,14 @@ public class GamePlayController : MonoBehaviour
 
     public void ButtonHelp()
     {
-        // isHelp stays true after one request, so a hint can be asked for once until something
-        // resets it.
+        // isHelp is set only while a spent hint plays; HelpGame clears it when the hand is done.
         if (GameManager.isHelp) return;
 
         SoundController.sound.ButtonClick();
 
-        GameManager.isHelp = true;
         if (Setting.GetNumberHelp() > 0)
         {
+            GameManager.isHelp = true;
             Setting.SetNumberHelp(Setting.GetNumberHelp() - 1);
             txtNumberHelp.text = Setting.GetNumberHelp().ToString();
 

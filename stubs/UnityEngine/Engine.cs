@@ -20,7 +20,7 @@ namespace UnityEngine
         static string nextScene;
         internal static bool building;
         internal static int loadedLevel;
-        public static int frameCount;
+        static int frameCount;
 
         /// <summary>
         /// Set by Application.Quit; the host stops when it sees it.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -38,22 +39,15 @@ public class GameTests
         Host.Wait(0.2f);
     }
 
-    static void Trace(params string[] ids)
-    {
-        Vector3 first = Data.listPoint[ids[0]].transform.position;
-        Host.Down(first.x, first.y);
-        foreach (string id in ids.Skip(1))
-        {
-            Vector3 p = Data.listPoint[id].transform.position;
-            Host.Drag(p.x, p.y);
-        }
-    }
+    static void Trace(params string[] ids) => Trace(ids.Select(id => Data.listPoint[id]).ToList());
 
-    static void TraceHint()
+    /// <summary>
+    /// Presses the first point and drags through the others.
+    /// </summary>
+    static void Trace(List<Point> points)
     {
-        Vector3 first = Data.listPointHelp[0].transform.position;
-        Host.Down(first.x, first.y);
-        foreach (Point point in Data.listPointHelp.Skip(1).ToList())
+        Host.Down(points[0].transform.position.x, points[0].transform.position.y);
+        foreach (Point point in points.Skip(1))
         {
             Host.Drag(point.transform.position.x, point.transform.position.y);
         }
@@ -398,7 +392,7 @@ public class GameTests
         for (int level = 1; level <= 27; level++)
         {
             Play(level);
-            TraceHint();
+            Trace(Data.listPointHelp.ToList());
             Assert.True(GameManager.gameState == GameManager.GameState.WIN, "level " + level);
         }
     }

@@ -39,6 +39,8 @@ public class GamePlayController : MonoBehaviour
     void Start()
     {
         gamePlayController = this;
+        // A hint cut short by a scene load leaves isHelp set, so each level starts with it clear.
+        GameManager.isHelp = false;
 
         BRIRARA_Lib.brirara_Lib.fbEvent.LogNameScene("Level_", GameManager.NumberLevel.ToString());
         BRIRARA_Lib.brirara_Lib.googleMobileAdsController.ShowBanner();
@@ -278,7 +280,8 @@ public class GamePlayController : MonoBehaviour
 
     public void ButtonHelp()
     {
-        // isHelp is set only while a spent hint plays; HelpGame clears it when the hand is done.
+        // isHelp is set only while a spent hint plays; HelpGame clears it when the hand is done, and
+        // Start when a scene load cut the hint short.
         if (GameManager.isHelp) return;
 
         SoundController.sound.ButtonClick();

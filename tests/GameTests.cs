@@ -309,7 +309,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Hint_WithNoneLeft_PlaysNothing_AndHelpWorksAfterAReward()
+    public void Hint_WithNoneLeft_PlaysNothing_AndHelpWorksAfterARewardAndAReplay()
     {
         Play(2);
         Host.Click("Help");
@@ -319,6 +319,11 @@ public class GameTests
         Host.Click("Help");
         Assert.True(Data.tfHand.gameObject.activeSelf);
         Assert.Equal(1, Setting.GetNumberHelp());
+        Host.Click("Replay");
+        Host.Wait(0.2f);
+        Host.Click("Help");
+        Assert.True(Data.tfHand.gameObject.activeSelf);
+        Assert.Equal(0, Setting.GetNumberHelp());
     }
 
     [Fact]

@@ -302,7 +302,7 @@ public class GamePlayController : MonoBehaviour
 
         BRIRARA_Lib.brirara_Lib.googleMobileAdsController.ShowInterstitialAd();
 
-        Application.LoadLevel("Home");
+        Application.LoadLevel(Setting.SCENE_HOME);
     }
 
     public void ButtonAdd2Hint()

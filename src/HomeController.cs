@@ -240,7 +240,7 @@ public class HomeController : MonoBehaviour
     public void btnPlay(){
         SoundController.sound.ButtonClick();
         GameManager.NumberLevel = Setting.GetLevel();
-        SceneManager.LoadScene("GamePlay");
+        SceneManager.LoadScene(Setting.SCENE_GAMEPLAY);
     }
     public void btnRate(){
         SoundController.sound.ButtonClick();
@@ -548,7 +548,7 @@ public class Level : MonoBehaviour
         SoundController.sound.ButtonClick();
         // level is whatever SetNameLevel last stored.
         GameManager.NumberLevel = level;
-        SceneManager.LoadScene("GamePlay");
+        SceneManager.LoadScene(Setting.SCENE_GAMEPLAY);
     }
     public void SetEnableCompleted(bool enable){
         objCompleted.SetActive(enable);

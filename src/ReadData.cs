@@ -86,7 +86,7 @@ public class ReadData : MonoBehaviour
     public void BtnExit()
     {
         SoundController.sound.ButtonClick();
-        Application.LoadLevel("Home");
+        Application.LoadLevel(Setting.SCENE_HOME);
     }
 
     public void CreateStage()

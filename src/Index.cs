@@ -5,15 +5,15 @@ using UnityEngine.UI;
 [System.Serializable]
 public struct Index
 {
-    public int x; // row index
-    public int y; // column index
+    public int x;
+    public int y;
 
     /// <summary>
-    /// Index(2, 5) gives x = 2 as row, y = 5 as column.
+    /// A position in level units: Read passes a vertex's x and its flipped y.
     /// </summary>
-    public Index(int row, int col)
+    public Index(int x, int y)
     {
-        this.x = row;
-        this.y = col;
+        this.x = x;
+        this.y = y;
     }
 }

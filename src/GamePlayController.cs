@@ -123,18 +123,16 @@ public class GamePlayController : MonoBehaviour
                 {
                     SoundController.sound.SelectPoint();
 
-                    // The local variable hides the lineDir field here, so the field is reached
-                    // through this.
-                    LineDirection lineDir = pointCurrent.GetLineDirection(pointTouch);
-                    lineDir.SetMaterialColor(readData.colorLine_act[readData.colorRandom]);
-                    lineDir.SetLine();
+                    LineDirection line = pointCurrent.GetLineDirection(pointTouch);
+                    line.SetMaterialColor(readData.colorLine_act[readData.colorRandom]);
+                    line.SetLine();
 
                     PointSelected(pointTouch.gameObject, pointCurrent.gameObject);
 
                     pointCurrent = pointTouch;
 
-                    this.lineDir.SetPosition(0, pointCurrent.transform.position);
-                    this.lineDir.SetPosition(1, posTouch);
+                    lineDir.SetPosition(0, pointCurrent.transform.position);
+                    lineDir.SetPosition(1, posTouch);
 
                     listPoint.Add(pointTouch);
                     // The win check runs after the new point is added so the full path is counted.
@@ -143,7 +141,7 @@ public class GamePlayController : MonoBehaviour
                         GameManager.gameState = GameManager.GameState.WIN;
                         LeanTween.cancel(pointCurrent.gameObject);
                         pointCurrent.transform.localScale = Vector3.one * 0.5f;
-                        this.lineDir.gameObject.SetActive(false);
+                        lineDir.gameObject.SetActive(false);
                         EffectWin();
                         StartCoroutine(ShowWin());
                     }

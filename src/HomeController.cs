@@ -120,10 +120,10 @@ public class HomeController : MonoBehaviour
     /// </summary>
     public void MultiScene(float scale = 0.65f)
     {
-        float value = 0.5625f;
-        float ageAsp = (float)Screen.width / Screen.height;
-        float ageAsp1 = ageAsp / value;
-        tfContainer.localScale = Vector3.one * scale * ageAsp1;
+        float maxRatio = 0.5625f;
+        float ratio = (float)Screen.width / Screen.height;
+        float ratioCompare = ratio / maxRatio;
+        tfContainer.localScale = Vector3.one * scale * ratioCompare;
     }
 
     void SetStage()
@@ -369,8 +369,8 @@ public class HomeController : MonoBehaviour
                 yMin = listVertices[i].position.y;
             }
         }
-        Vector2 numberG = new Vector2(graph.width / 2f, (yMax + yMin) / 2f);
-            tfContainer.position = (Vector2)(numberG * 0.01f);
+        Vector2 center = new Vector2(graph.width / 2f, (yMax + yMin) / 2f);
+            tfContainer.position = (Vector2)(center * 0.01f);
     }
     void SetPoint(Transform tfContainer, float scale = 0.5f)
     {
@@ -399,35 +399,35 @@ public class HomeController : MonoBehaviour
     {
         for (int i = 0; i < listEdges.Count; i++)
         {
-            var po1 = GetPoint(listEdges[i].start);
-            var po2 = GetPoint(listEdges[i].end);
+            var start = GetPoint(listEdges[i].start);
+            var end = GetPoint(listEdges[i].end);
 
-            // If po1 already holds a line to po2, the edge is merged into that line instead of
+            // If start already holds a line to end, the edge is merged into that line instead of
             // drawing a second one.
-            var a = po1.GetLineDirection(po2);
-            if (a != null)
+            var line = start.GetLineDirection(end);
+            if (line != null)
             {
                 // A merged edge only ever raises the repeat count, never lowers it.
-                if (a.countRepeat < listEdges[i].repeat)
+                if (line.countRepeat < listEdges[i].repeat)
                 {
-                    if (a.repeat != null)
+                    if (line.repeat != null)
                     {
-                        a.countRepeat = listEdges[i].repeat;
-                        a.countRepeatStart = listEdges[i].repeat;
-                        a.repeat.SetCountRepeat(listEdges[i].repeat);
+                        line.countRepeat = listEdges[i].repeat;
+                        line.countRepeatStart = listEdges[i].repeat;
+                        line.repeat.SetCountRepeat(listEdges[i].repeat);
                     }
                     else{
-                        a.countRepeat = listEdges[i].repeat;
-                        a.countRepeatStart = listEdges[i].repeat;
-                        Vector2 posCenter = ((po1.transform.position + po2.transform.position) * 0.5f);
+                        line.countRepeat = listEdges[i].repeat;
+                        line.countRepeatStart = listEdges[i].repeat;
+                        Vector2 posCenter = ((start.transform.position + end.transform.position) * 0.5f);
                         GameObject objRepeat = Instantiate(repeatPrefab);
                         Repeat repeat = objRepeat.GetComponent<Repeat>();
-                        a.SetRepeat(repeat);
+                        line.SetRepeat(repeat);
                         repeat.transform.position = posCenter;
                         repeat.SetCountRepeat(listEdges[i].repeat);
                     }
                 }
-                a.SetMaterialColor(colorLine_def[0]);
+                line.SetMaterialColor(colorLine_def[0]);
             }
             else
             {
@@ -437,17 +437,17 @@ public class HomeController : MonoBehaviour
                 listLine.Add(ld);
                 ld.SetMaterialColor(colorLine_def[0]);
                 ld.transform.SetParent(tfContainer);
-                ld.SetPoint(po1, po2);
-                ld.SetPositionLinRender(0, po1.transform.position);
-                ld.SetPositionLinRender(1, po2.transform.position);
-                po1.AddPointDirection(po2, ld);
+                ld.SetPoint(start, end);
+                ld.SetPositionLinRender(0, start.transform.position);
+                ld.SetPositionLinRender(1, end.transform.position);
+                start.AddPointDirection(end, ld);
                 obj.name = (listEdges[i].start + listEdges[i].end).ToString();
                 // A counter badge appears only for repeats above 1.
                 if (listEdges[i].repeat > 1)
                 {
                     ld.countRepeat = listEdges[i].repeat;
                     ld.countRepeatStart = listEdges[i].repeat;
-                    Vector2 posCenter = ((po1.transform.position + po2.transform.position) * 0.5f);
+                    Vector2 posCenter = ((start.transform.position + end.transform.position) * 0.5f);
                     GameObject objRepeat = Instantiate(repeatPrefab);
                     Repeat repeat = objRepeat.GetComponent<Repeat>();
                     ld.SetRepeat(repeat);
@@ -455,25 +455,25 @@ public class HomeController : MonoBehaviour
                     repeat.SetCountRepeat(listEdges[i].repeat);
                 }
                 // An unlocked edge is registered from both ends, so it can be traced either way. A
-                // locked edge is registered from po1 only and gets an arrow.
+                // locked edge is registered from start only and gets an arrow.
                 if (!listEdges[i]._lock)
                 {
-                    po2.AddPointDirection(po1, ld);
+                    end.AddPointDirection(start, ld);
                     ld.two_way = true;
                 }
                 else
                 {
                     ld.two_way = false;
-                    Vector2 vectorUp = (Vector2)((Vector2)po2.transform.localPosition - (Vector2)po1.transform.localPosition);
-                    Vector2 posCenter = ((po1.transform.position + po2.transform.position) * 0.5f);
-                    // Vector2.Angle is unsigned (0..180), so the sign comes from whether po2 lies
-                    // below po1. A 45° downward edge is rotated by -45.
-                    float angle = Vector2.Angle(vectorUp, Vector2.right);
+                    Vector2 direction = (Vector2)((Vector2)end.transform.localPosition - (Vector2)start.transform.localPosition);
+                    Vector2 posCenter = ((start.transform.position + end.transform.position) * 0.5f);
+                    // Vector2.Angle is unsigned (0..180), so the sign comes from whether end lies
+                    // below start. A 45° downward edge is rotated by -45.
+                    float angle = Vector2.Angle(direction, Vector2.right);
 
                     GameObject direct = Instantiate(directionPrefab);
                     direct.transform.SetParent(obj.transform);
                     direct.transform.position = posCenter;
-                    if(po2.transform.position.y < po1.transform.position.y)
+                    if(end.transform.position.y < start.transform.position.y)
                     {
                         direct.transform.eulerAngles = new Vector3(0, 0, -angle);
                     }else{
@@ -497,9 +497,9 @@ public class HomeController : MonoBehaviour
     /// </summary>
     TextAsset GetMap(int level)
     {
-        int level1 = level/26;
-        int level2 = level%26;
-        string nameMap = "lvls/lp"+level1 + "/lvl" + level2;
+        int idpack = level/26;
+        int id = level%26;
+        string nameMap = "lvls/lp"+idpack + "/lvl" + id;
         var map = Resources.Load(nameMap, typeof(TextAsset)) as TextAsset;
         return map;
     }

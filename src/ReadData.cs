@@ -119,19 +119,19 @@ public class ReadData : MonoBehaviour
         {
             for (int i = 0; i < N["edges"].Count; i++)
             {
-                Edges s = new Edges();
-                s.id = N["edges"][i]["id"].AsInt;
-                s.start = N["edges"][i]["start"].Value;
-                s.end = N["edges"][i]["end"].Value;
-                s._lock = N["edges"][i]["lock"].AsBool;
+                Edges e = new Edges();
+                e.id = N["edges"][i]["id"].AsInt;
+                e.start = N["edges"][i]["start"].Value;
+                e.end = N["edges"][i]["end"].Value;
+                e._lock = N["edges"][i]["lock"].AsBool;
                 // A missing or zero repeat leaves the field at 0; SetLineDirection then treats the
                 // edge as drawn once.
                 if (N["edges"][i]["repeat"].AsInt != 0)
                 {
-                    s.repeat = N["edges"][i]["repeat"].AsInt;
+                    e.repeat = N["edges"][i]["repeat"].AsInt;
                 }
                 
-                listEdges.Add(s);
+                listEdges.Add(e);
             }
         }
         // END ADD EDGES
@@ -210,14 +210,14 @@ public class ReadData : MonoBehaviour
         // SET POINT
         for (int i = 0; i < listVertices.Count; i++)
         {
-            GameObject a = Instantiate(pointPrefab);
-            a.name = listVertices[i].ID.ToString();
+            GameObject obj = Instantiate(pointPrefab);
+            obj.name = listVertices[i].ID.ToString();
             // Level units to world units: x 270 becomes 2.7.
-            a.transform.position = new Vector2(listVertices[i].position.x / 100f, listVertices[i].position.y / 100f);
-            Point point = a.GetComponent<Point>();
+            obj.transform.position = new Vector2(listVertices[i].position.x / 100f, listVertices[i].position.y / 100f);
+            Point point = obj.GetComponent<Point>();
             point.SetColorPoint(colorLine_act[colorRandom]);
             point.SetText(listVertices[i].ID);
-            a.transform.SetParent(tfContainer);
+            obj.transform.SetParent(tfContainer);
             // Vertex ids must be unique; Dictionary.Add throws on a duplicate.
             listPoint.Add(listVertices[i].ID, point);
         }
@@ -311,12 +311,12 @@ public class ReadData : MonoBehaviour
                 {
                     // Set 1 Way
                     LDirection.two_way = false;
-                    Vector2 angle = end.transform.localPosition - start.transform.localPosition;
+                    Vector2 direction = end.transform.localPosition - start.transform.localPosition;
                     Vector2 middle = (start.transform.position + end.transform.position) * 0.5f;
                     
                     // Vector2.Angle is unsigned (0 to 180), so the sign comes from whether the
                     // line goes down. E.g. a line going down-right at 45 degrees gives -45.
-                    float wAngle = Vector2.Angle(angle, Vector2.right);
+                    float angle = Vector2.Angle(direction, Vector2.right);
                     
                     GameObject dir = Instantiate(directionPrefab);
                     dir.transform.SetParent(_objLineDirection.transform);
@@ -324,11 +324,11 @@ public class ReadData : MonoBehaviour
 
                     if (end.transform.position.y < start.transform.position.y)
                     {
-                        dir.transform.eulerAngles = new Vector3(0, 0, -wAngle);
+                        dir.transform.eulerAngles = new Vector3(0, 0, -angle);
                     }
                     else
                     {
-                        dir.transform.eulerAngles = new Vector3(0, 0, wAngle);
+                        dir.transform.eulerAngles = new Vector3(0, 0, angle);
                     }
                 }
             }

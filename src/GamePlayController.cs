@@ -332,8 +332,7 @@ public class GamePlayController : MonoBehaviour
             Setting.SetLevel(GameManager.NumberLevel);
         }
 
-        var txt = Random.Range(0, txtWin.Length);
-        txtPopupWin.text = txtWin[txt] + "";
+        txtPopupWin.text = txtWin[Random.Range(0, txtWin.Length)];
 
         yield return new WaitForSeconds(0.75f);
         SoundController.sound.Win();

@@ -284,8 +284,7 @@ public class HomeController : MonoBehaviour
 
             for (int i = 0; i < n["edges"].Count; i++)
             {
-                Edges e;
-                e = new Edges();
+                Edges e = new Edges();
                 e.id = n["edges"][i]["id"].AsInt;
                 e.start = n["edges"][i]["start"].Value;
                 e.end = n["edges"][i]["end"].Value;
@@ -315,8 +314,7 @@ public class HomeController : MonoBehaviour
         {
             for (int i = 0; i < n["vertices"].Count; i++)
             {
-                Vertices ver;
-                ver = new Vertices();
+                Vertices ver = new Vertices();
                 ver.ID = n["vertices"][i]["id"].Value;
                 // Flips y against HEIGHT: with HEIGHT 750, a JSON y of 100 becomes 650.
                 ver.position = new Index(n["vertices"][i]["x"].AsInt, HEIGHT - n["vertices"][i]["y"].AsInt);
@@ -370,21 +368,21 @@ public class HomeController : MonoBehaviour
             }
         }
         Vector2 center = new Vector2(graph.width / 2f, (yMax + yMin) / 2f);
-            tfContainer.position = (Vector2)(center * 0.01f);
+        tfContainer.position = center * 0.01f;
     }
     void SetPoint(Transform tfContainer, float scale = 0.5f)
     {
         for (int i = 0; i < listVertices.Count; i++)
         {
             var obj = Instantiate(pointPrefab);
-            obj.name = listVertices[i].ID.ToString();
+            obj.name = listVertices[i].ID;
             // 100 level units make one world unit, so x = 270 becomes 2.7.
-            obj.transform.position = (Vector2)new Vector2(listVertices[i].position.x / 100f, listVertices[i].position.y / 100f);
+            obj.transform.position = new Vector2(listVertices[i].position.x / 100f, listVertices[i].position.y / 100f);
             var point = obj.GetComponent<Point>();
             point.SetColorPoint(colorLine_act[colorRandom]);
             point.SetText(listVertices[i].ID);
             obj.transform.SetParent(tfContainer);
-            obj.transform.localScale = (Vector2.one * scale);
+            obj.transform.localScale = Vector2.one * scale;
             // Throws on a duplicate vertex ID.
             listPoint.Add(listVertices[i].ID, point);
         }
@@ -419,7 +417,7 @@ public class HomeController : MonoBehaviour
                     else{
                         line.countRepeat = listEdges[i].repeat;
                         line.countRepeatStart = listEdges[i].repeat;
-                        Vector2 posCenter = ((start.transform.position + end.transform.position) * 0.5f);
+                        Vector2 posCenter = (start.transform.position + end.transform.position) * 0.5f;
                         GameObject objRepeat = Instantiate(repeatPrefab);
                         Repeat repeat = objRepeat.GetComponent<Repeat>();
                         line.SetRepeat(repeat);
@@ -441,13 +439,13 @@ public class HomeController : MonoBehaviour
                 ld.SetPositionLinRender(0, start.transform.position);
                 ld.SetPositionLinRender(1, end.transform.position);
                 start.AddPointDirection(end, ld);
-                obj.name = (listEdges[i].start + listEdges[i].end).ToString();
+                obj.name = listEdges[i].start + listEdges[i].end;
                 // A counter badge appears only for repeats above 1.
                 if (listEdges[i].repeat > 1)
                 {
                     ld.countRepeat = listEdges[i].repeat;
                     ld.countRepeatStart = listEdges[i].repeat;
-                    Vector2 posCenter = ((start.transform.position + end.transform.position) * 0.5f);
+                    Vector2 posCenter = (start.transform.position + end.transform.position) * 0.5f;
                     GameObject objRepeat = Instantiate(repeatPrefab);
                     Repeat repeat = objRepeat.GetComponent<Repeat>();
                     ld.SetRepeat(repeat);
@@ -464,8 +462,8 @@ public class HomeController : MonoBehaviour
                 else
                 {
                     ld.two_way = false;
-                    Vector2 direction = (Vector2)((Vector2)end.transform.localPosition - (Vector2)start.transform.localPosition);
-                    Vector2 posCenter = ((start.transform.position + end.transform.position) * 0.5f);
+                    Vector2 direction = end.transform.localPosition - start.transform.localPosition;
+                    Vector2 posCenter = (start.transform.position + end.transform.position) * 0.5f;
                     // Vector2.Angle is unsigned (0..180), so the sign comes from whether end lies
                     // below start. A 45° downward edge is rotated by -45.
                     float angle = Vector2.Angle(direction, Vector2.right);
@@ -500,8 +498,7 @@ public class HomeController : MonoBehaviour
         int idpack = level/26;
         int id = level%26;
         string nameMap = "lvls/lp"+idpack + "/lvl" + id;
-        var map = Resources.Load(nameMap, typeof(TextAsset)) as TextAsset;
-        return map;
+        return Resources.Load(nameMap, typeof(TextAsset)) as TextAsset;
     }
     /// <summary>
     /// Escape also lands here. Each press steps back level → stage → home, and pressing it on home

@@ -16,7 +16,7 @@ public class Point : MonoBehaviour
     /// <param name="text"></param>
     public void SetText(string text)
     {
-        txt.text = text.ToString();
+        txt.text = text;
     }
     /// <summary>
     /// Add điểm di chuyển vào Dic

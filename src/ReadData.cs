@@ -65,7 +65,7 @@ public class ReadData : MonoBehaviour
         // factor of 1. A 2:3 screen gives 0.667 / 0.5625 ≈ 1.19, so Awake's 0.75 becomes about
         // 0.89.
         var maxRatio = 9f / 16f;
-        var ratio = (float)Screen.width / (float)Screen.height;
+        var ratio = (float)Screen.width / Screen.height;
         var ratioCompare = ratio / maxRatio;
         tfContainer.localScale = Vector3.one * scale * ratioCompare;
     }
@@ -211,7 +211,7 @@ public class ReadData : MonoBehaviour
         for (int i = 0; i < listVertices.Count; i++)
         {
             GameObject obj = Instantiate(pointPrefab);
-            obj.name = listVertices[i].ID.ToString();
+            obj.name = listVertices[i].ID;
             // Level units to world units: x 270 becomes 2.7.
             obj.transform.position = new Vector2(listVertices[i].position.x / 100f, listVertices[i].position.y / 100f);
             Point point = obj.GetComponent<Point>();
@@ -285,7 +285,7 @@ public class ReadData : MonoBehaviour
                 start.AddPointDirection(end, LDirection);
 
                 // Name is the two ids joined, e.g. "A" and "B" give "AB".
-                LDirection.name = (listEdges[i].start + listEdges[i].end).ToString();
+                LDirection.name = listEdges[i].start + listEdges[i].end;
 
                 if (listEdges[i].repeat > 1)
                 {
@@ -375,8 +375,7 @@ public class ReadData : MonoBehaviour
         int id = level % 26;
 
         string path = "lvls/lp" + idpack + "/lvl" + id;
-        TextAsset r = Resources.Load(path, typeof(TextAsset)) as TextAsset;
-        return r;
+        return Resources.Load(path, typeof(TextAsset)) as TextAsset;
     }
     // HELP GAME
     public IEnumerator HelpGame()

@@ -12,13 +12,13 @@ public class SortLayerLine : MonoBehaviour {
     {
         if (isText)
         {
-            base.GetComponent<MeshRenderer>().sortingLayerName = layerName;
-            base.GetComponent<MeshRenderer>().sortingOrder = order;
+            GetComponent<MeshRenderer>().sortingLayerName = layerName;
+            GetComponent<MeshRenderer>().sortingOrder = order;
         }
         else
         {
-            base.GetComponent<Renderer>().sortingLayerName = layerName;
-            base.GetComponent<Renderer>().sortingOrder = order;
+            GetComponent<Renderer>().sortingLayerName = layerName;
+            GetComponent<Renderer>().sortingOrder = order;
         }
     }
 }
